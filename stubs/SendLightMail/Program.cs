@@ -33,7 +33,7 @@ namespace SendLightMail
                 mail.AppendLine();
                 for (int i = 2; i < lines.Length; ++i) mail.AppendLine(lines[i]);
                 mail.AppendLine(".");
-                File.AppendAllText(Path.Combine(dir, "outbox.txt"), mail.ToString(), Encoding.UTF8);
+                File.AppendAllText(Path.Combine(dir, "outbox.txt"), mail.ToString(), new UTF8Encoding(false));
                 return 0;
             }
             catch (Exception ex)
