@@ -6,18 +6,18 @@ using System.Windows.Forms;
 namespace DeviceApplication1.Tests
 {
     /// <summary>
-    /// Answers the modal dialogs (message boxes, the contact chooser) that open while it lives,
-    /// in order, and records what each said. A dialog with no answer left is cancelled.
+    /// Answers the modal dialogs (message boxes, the contact chooser) that open while it lives
+    /// with the answers given to Expect, in order, and records what each said. A dialog with no
+    /// answer left is cancelled, so that a broken job fails its test instead of hanging it.
     /// </summary>
     sealed class Dialogs : IDisposable
     {
         public readonly List<string> Said = new List<string>();
-        private readonly Queue<Action<Form>> answers;
+        private readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
         private readonly Timer timer = new Timer();
 
-        public Dialogs(params Action<Form>[] answers)
+        public Dialogs()
         {
-            this.answers = new Queue<Action<Form>>(answers);
             timer.Interval = 50;
             timer.Tick += delegate
             {
@@ -32,6 +32,11 @@ namespace DeviceApplication1.Tests
                 }
             };
             timer.Start();
+        }
+
+        public void Expect(params Action<Form>[] answers)
+        {
+            foreach (Action<Form> answer in answers) this.answers.Enqueue(answer);
         }
 
         public static Action<Form> Answer(DialogResult result)

@@ -19,16 +19,19 @@ namespace DeviceApplication1.Tests
         private static readonly string AppDir = Path.GetDirectoryName(typeof(Form1).Assembly.Location);
         private static readonly Encoding ShiftJis = Encoding.GetEncoding("Shift_JIS");
         private static readonly string NL = Environment.NewLine;
+        private readonly Dialogs dialogs;
         private Form1 form;
 
         public Form1Tests()
         {
             Clean();
+            dialogs = new Dialogs();
         }
 
         public void Dispose()
         {
             if (form != null) form.Dispose();
+            dialogs.Dispose();
             Environment.SetEnvironmentVariable("RAS_CONNECTIONS", null);
             Clean();
         }
@@ -97,6 +100,7 @@ namespace DeviceApplication1.Tests
 
             Click("送信");
 
+            Assert.Empty(dialogs.Said);
             Assert.Equal(closes, form.IsDisposed);
         }
 
@@ -129,24 +133,21 @@ namespace DeviceApplication1.Tests
         public void SendRefusesEmptyRecipientAndMoreThan90Bytes()
         {
             Start();
-            using (Dialogs dialogs = new Dialogs(Dialogs.Answer(DialogResult.OK), Dialogs.Answer(DialogResult.OK)))
-            {
-                Recipient.Text = " ";
-                Click("送信");
+            Recipient.Text = " ";
+            Click("送信");
 
-                // 3 + 0 + body bytes + three line breaks: one byte over, then exactly 90.
-                Recipient.Text = "a@b";
-                Body.Text = "あ" + new string('a', 87 - 3 * NL.Length - 1);
-                Click("送信");
-                Assert.Equal(new[] { "宛先を設定してください", "文字数オーバー（多分）" }, dialogs.Said);
-                Assert.False(File.Exists(In("sendmail.txt")));
-                Assert.Equal(string.Empty, Outbox());
+            // 3 + 0 + body bytes + three line breaks: one byte over, then exactly 90.
+            Recipient.Text = "a@b";
+            Body.Text = "あ" + new string('a', 87 - 3 * NL.Length - 1);
+            Click("送信");
+            Assert.Equal(new[] { "宛先を設定してください", "文字数オーバー（多分）" }, dialogs.Said);
+            Assert.False(File.Exists(In("sendmail.txt")));
+            Assert.Equal(string.Empty, Outbox());
 
-                Body.Text = Body.Text.Substring(1);
-                Click("送信");
-                Assert.Equal(2, dialogs.Said.Count);
-                Assert.Equal("完了", Status);
-            }
+            Body.Text = Body.Text.Remove(Body.Text.Length - 1);
+            Click("送信");
+            Assert.Equal(2, dialogs.Said.Count);
+            Assert.Equal("完了", Status);
         }
 
         [Fact]
@@ -154,12 +155,10 @@ namespace DeviceApplication1.Tests
         {
             Directory.CreateDirectory(In("outbox.txt"));
             Start("a@example.jp", "/c");
-            using (Dialogs dialogs = new Dialogs(Dialogs.Answer(DialogResult.Yes), Dialogs.Answer(DialogResult.No)))
-            {
-                Click("送信");
+            dialogs.Expect(Dialogs.Answer(DialogResult.Yes), Dialogs.Answer(DialogResult.No));
+            Click("送信");
 
-                Assert.Equal(new[] { "送信に失敗しました。リトライしますか？", "送信に失敗しました。リトライしますか？" }, dialogs.Said);
-            }
+            Assert.Equal(new[] { "送信に失敗しました。リトライしますか？", "送信に失敗しました。リトライしますか？" }, dialogs.Said);
             Assert.Equal("送信失敗:コード2", Status);
             Assert.False(form.IsDisposed);
             Assert.False(File.Exists(In("sendmail.txt")));
@@ -170,19 +169,17 @@ namespace DeviceApplication1.Tests
         {
             Environment.SetEnvironmentVariable("RAS_CONNECTIONS", "other;CLUB AIR-EDGE");
             Start("a@example.jp");
-            using (Dialogs dialogs = new Dialogs(Dialogs.Answer(DialogResult.No), Dialogs.Answer(DialogResult.Yes)))
-            {
-                Click("送信");
-                Assert.Equal(new[] { "ネット接続中です。接続を停止しますか？" }, dialogs.Said);
-                Assert.Equal(string.Empty, Outbox());
+            dialogs.Expect(Dialogs.Answer(DialogResult.No), Dialogs.Answer(DialogResult.Yes));
+            Click("送信");
+            Assert.Equal(new[] { "ネット接続中です。接続を停止しますか？" }, dialogs.Said);
+            Assert.Equal(string.Empty, Outbox());
 
-                Click("送信");
-                Assert.Equal("完了", Status);
-                Assert.Contains("To: a@example.jp", Outbox());
+            Click("送信");
+            Assert.Equal("完了", Status);
+            Assert.Contains("To: a@example.jp", Outbox());
 
-                Click("送信");
-                Assert.Equal(2, dialogs.Said.Count);
-            }
+            Click("送信");
+            Assert.Equal(2, dialogs.Said.Count);
         }
 
         [Fact]
@@ -202,19 +199,17 @@ namespace DeviceApplication1.Tests
             File.WriteAllText(In("addressbook.txt"), "山田,yamada@example.jp\n鈴木,\n佐藤,sato@example.jp\n");
             Start("before@example.jp");
             int listed = 0;
-            using (Dialogs dialogs = new Dialogs(Dialogs.Choose(1, list => listed = list.Items.Count), Dialogs.Answer(DialogResult.Cancel), Dialogs.Choose(0)))
-            {
-                ((Button)RecipientField.Controls["Sansho"]).PerformClick();
-                Assert.Equal(2, listed);
-                Assert.Equal("sato@example.jp", Recipient.Text);
+            dialogs.Expect(Dialogs.Choose(1, list => listed = list.Items.Count), Dialogs.Answer(DialogResult.Cancel), Dialogs.Choose(0));
+            ((Button)RecipientField.Controls["Sansho"]).PerformClick();
+            Assert.Equal(2, listed);
+            Assert.Equal("sato@example.jp", Recipient.Text);
 
-                Click("メニュー", "宛先設定", "<参照..>");
-                Assert.Equal("sato@example.jp", Recipient.Text);
+            Click("メニュー", "宛先設定", "<参照..>");
+            Assert.Equal("sato@example.jp", Recipient.Text);
 
-                Press(Recipient, Keys.LButton);
-                Assert.Equal("yamada@example.jp", Recipient.Text);
-                Assert.Equal(3, dialogs.Said.Count);
-            }
+            Press(Recipient, Keys.LButton);
+            Assert.Equal("yamada@example.jp", Recipient.Text);
+            Assert.Equal(3, dialogs.Said.Count);
         }
 
         [Fact]
@@ -248,11 +243,8 @@ namespace DeviceApplication1.Tests
         public void TemplateMenuGoesWhenTemplatesCannotBeRead(string templates, string error)
         {
             if (templates != null) File.WriteAllText(In("template.txt"), templates);
-            using (Dialogs dialogs = new Dialogs(Dialogs.Answer(DialogResult.OK)))
-            {
-                Start();
-                Assert.Equal(error == null ? new string[0] : new[] { error }, dialogs.Said);
-            }
+            Start();
+            Assert.Equal(error == null ? new string[0] : new[] { error }, dialogs.Said);
             Assert.Equal(new[] { "宛先設定", "-", "終了" }, Items("メニュー").Cast<MenuItem>().Select(item => item.Text));
         }
 
