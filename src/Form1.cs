@@ -253,6 +253,7 @@ namespace DeviceApplication1
                     p.WaitForExit();
 
                     int result = p.ExitCode;
+                    p.Close();
 
 
                     // 0:正常終了 1:正常終了（ライトメールプロセス終了に失敗）2以降:送信失敗
@@ -473,48 +474,49 @@ namespace DeviceApplication1
             {
                 if (System.IO.File.Exists(emlTpl))
                 {
-                    StreamReader sr = new StreamReader(emlTpl);
-
-                    string ln;
-
-                    while ((ln = sr.ReadLine()) != null)
+                    using (StreamReader sr = new StreamReader(emlTpl))
                     {
-                        // Lines need at least three characters after trimming. Format is
-                        // index,recipient,subject[,body]; a line with fewer than three fields or a
-                        // non-numeric index throws and is caught below.
-                        if (ln.Trim().Length > 2)
+
+                        string ln;
+
+                        while ((ln = sr.ReadLine()) != null)
                         {
-                            // Despite its name, true means at least one template was read.
-                            noTpl = true;
-                            string[] sp = ln.Split(new char[] { ',' });
-
-                            string index = sp[0];
-
-                            string subject = sp[2];
-
-                            int i = 0;
-                            i = int.Parse(index);
-                            System.Windows.Forms.MenuItem item = new MenuItem();
-                            item.Text = index + ":" + subject;
-                            item.Click += new System.EventHandler(this.newItem2_Click);
-
-                            // 構造体のライブラリがそもそもないからクラスにしたほうが良かったかな
-                            this.template.Add(i, ln);
-
-                            // A start argument equal to a template index fills the form from that
-                            // template at startup.
-                            if (arg.Equals(index))
+                            // Lines need at least three characters after trimming. Format is
+                            // index,recipient,subject[,body]; a line with fewer than three fields or a
+                            // non-numeric index throws and is caught below.
+                            if (ln.Trim().Length > 2)
                             {
-                                newItem2_Click(item, System.EventArgs.Empty);
+                                // Despite its name, true means at least one template was read.
+                                noTpl = true;
+                                string[] sp = ln.Split(new char[] { ',' });
+
+                                string index = sp[0];
+
+                                string subject = sp[2];
+
+                                int i = 0;
+                                i = int.Parse(index);
+                                System.Windows.Forms.MenuItem item = new MenuItem();
+                                item.Text = index + ":" + subject;
+                                item.Click += new System.EventHandler(this.newItem2_Click);
+
+                                // 構造体のライブラリがそもそもないからクラスにしたほうが良かったかな
+                                this.template.Add(i, ln);
+
+                                // A start argument equal to a template index fills the form from that
+                                // template at startup.
+                                if (arg.Equals(index))
+                                {
+                                    newItem2_Click(item, System.EventArgs.Empty);
+                                }
+
+                                this.menuItem7.MenuItems.Add(item);
+
+
                             }
-
-                            this.menuItem7.MenuItems.Add(item);
-
-
                         }
+                        sr.Close();
                     }
-                    sr.Close();
-                    sr = null;
                 }
             }
             catch
