@@ -64,7 +64,7 @@ namespace DeviceApplication1
             // menuItem3
             // 
             this.menuItem3.Text = "終了";
-            this.menuItem3.Click += new System.EventHandler(this.menuItem2_Click);
+            this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
             // 
             // textBox2
             // 
@@ -73,7 +73,7 @@ namespace DeviceApplication1
             this.textBox2.Name = "textBox2";
             this.textBox2.Size = new System.Drawing.Size(240, 21);
             this.textBox2.TabIndex = 1;
-            this.textBox2.KeyDown += new System.Windows.Forms.KeyEventHandler(this.textBox1_KeyDown);
+            this.textBox2.KeyDown += new System.Windows.Forms.KeyEventHandler(this.textBox2_KeyDown);
             // 
             // textBox1
             // 
@@ -84,7 +84,7 @@ namespace DeviceApplication1
             this.textBox1.Size = new System.Drawing.Size(240, 227);
             this.textBox1.TabIndex = 2;
             this.textBox1.TextChanged += new System.EventHandler(this.textBox1_TextChanged);
-            this.textBox1.KeyDown += new System.Windows.Forms.KeyEventHandler(this.textBox1_KeyDown_1);
+            this.textBox1.KeyDown += new System.Windows.Forms.KeyEventHandler(this.textBox1_KeyDown);
             // 
             // label1
             // 

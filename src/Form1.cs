@@ -330,7 +330,7 @@ namespace DeviceApplication1
 
         }
 
-        private void menuItem2_Click(object sender, System.EventArgs e)
+        private void menuItem3_Click(object sender, System.EventArgs e)
         {
             Close();
         }
@@ -597,7 +597,7 @@ namespace DeviceApplication1
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void textBox1_KeyDown(object sender, KeyEventArgs e)
+        private void textBox2_KeyDown(object sender, KeyEventArgs e)
         {
             switch (e.KeyCode)
             {
@@ -617,7 +617,7 @@ namespace DeviceApplication1
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void textBox1_KeyDown_1(object sender, KeyEventArgs e)
+        private void textBox1_KeyDown(object sender, KeyEventArgs e)
         {
             switch (e.KeyCode)
             {
