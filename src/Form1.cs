@@ -434,7 +434,7 @@ namespace DeviceApplication1
                         // Each line is address[,display name]. With a name, the menu shows
                         // "name<address>", which newItem_Click parses back.
                         string[] sp = ln.Split(new char[] { ',' });
-                        string menutxt = sp[0];
+                        string mailaddr = sp[0];
                         string contactname = sp[0];
                         if (sp.Length > 1)
                         {
@@ -444,14 +444,14 @@ namespace DeviceApplication1
                             }
                         }
 
-                        string strExec = contactname;
-                        if (contactname != menutxt)
+                        string menutxt = contactname;
+                        if (contactname != mailaddr)
                         {
-                            strExec = contactname + "<" + menutxt + ">";
+                            menutxt = contactname + "<" + mailaddr + ">";
                         }
 
                         System.Windows.Forms.MenuItem item = new MenuItem();
-                        item.Text = strExec;
+                        item.Text = menutxt;
                         item.Click += new System.EventHandler(newItem_Click);
                         this.menuItem4.MenuItems.Add(item);
 
@@ -468,7 +468,7 @@ namespace DeviceApplication1
 
             string emlTpl = System.IO.Path.Combine(strAppDir, @"template.txt");
 
-            bool noTpl = false;
+            bool hasTpl = false;
 
             try
             {
@@ -486,8 +486,7 @@ namespace DeviceApplication1
                             // non-numeric index throws and is caught below.
                             if (ln.Trim().Length > 2)
                             {
-                                // Despite its name, true means at least one template was read.
-                                noTpl = true;
+                                hasTpl = true;
                                 string[] sp = ln.Split(new char[] { ',' });
 
                                 string index = sp[0];
@@ -524,10 +523,10 @@ namespace DeviceApplication1
                 MessageBox.Show("テンプレート読み込みに失敗しました。中身を確認してください", "エラー");
                 // On any error the whole template submenu is removed, even if some entries had
                 // already been added.
-                noTpl = false;
+                hasTpl = false;
             }
 
-            if (!noTpl)
+            if (!hasTpl)
             {
                 // Without templates the empty submenu is taken off the menu.
                 this.menuItem2.MenuItems.Remove(this.menuItem7);
@@ -548,10 +547,10 @@ namespace DeviceApplication1
             string capstring = ((MenuItem)sender).Text;
 
             // Recovers the integer key from the "index:subject" menu text built in Form1_Load.
-            string smSubject = capstring.Split(new char[] { ':' })[0];
+            string smIndex = capstring.Split(new char[] { ':' })[0];
 
             int i = 0;
-            i = int.Parse(smSubject);
+            i = int.Parse(smIndex);
 
             string wk_tpl = template[i];
 
