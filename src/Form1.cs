@@ -438,7 +438,7 @@ namespace DeviceApplication1
                         string contactname = sp[0];
                         if (sp.Length > 1)
                         {
-                            if (sp[1].Trim().Trim().Length > 0)
+                            if (sp[1].Trim().Length > 0)
                             {
                                 contactname = sp[1].Trim();
                             }
@@ -493,8 +493,7 @@ namespace DeviceApplication1
 
                                 string subject = sp[2];
 
-                                int i = 0;
-                                i = int.Parse(index);
+                                int i = int.Parse(index);
                                 System.Windows.Forms.MenuItem item = new MenuItem();
                                 item.Text = index + ":" + subject;
                                 item.Click += new System.EventHandler(this.newItem2_Click);
@@ -549,8 +548,7 @@ namespace DeviceApplication1
             // Recovers the integer key from the "index:subject" menu text built in Form1_Load.
             string smIndex = capstring.Split(new char[] { ':' })[0];
 
-            int i = 0;
-            i = int.Parse(smIndex);
+            int i = int.Parse(smIndex);
 
             string wk_tpl = template[i];
 
